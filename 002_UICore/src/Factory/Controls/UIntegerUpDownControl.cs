@@ -1,0 +1,50 @@
+using System.Diagnostics.CodeAnalysis;
+using Configuration.Generator.Conventions;
+using UI.Core.EventMessenger;
+using UI.Core.Localization;
+using UI.Core.Factory.DynamicProperties;
+using Configuration.Generator.Shared.XmlModels;
+
+namespace UI.Core.Factory.Controls
+{
+    /// <summary>
+    /// Labeled numeric control for unsigned integer values.
+    /// </summary>
+    public class UIntegerUpDownControl : LabeledControlBase
+    {
+        [SuppressMessage("Microsoft.Performance", "CA1822:MarkMembersAsStatic", Justification = "Yes")]
+        public override ControlType ControlType => ControlType.UIntegerUpDown;
+
+        /// <summary>
+        /// Property, label and flags all come from one configuration entry.
+        /// </summary>
+        public static UIntegerUpDownControl Create(Configuration.Generator.Shared.XmlModels.UiControl uiControl)
+        {
+           var control = new UIntegerUpDownControl
+           {
+                ValidationRule = uiControl.Validate,
+                Disabled = uiControl.Disabled,
+                ReadOnly = uiControl.ReadOnly,
+                Property = PropertyVault.Default.GenerateProperty(uiControl),
+                LabelControl = LabelControl.Create(uiControl)
+            };
+            return control;
+        }
+
+        /// <summary>
+        /// Binds to an explicit parameter id and default value instead of the entry's own.
+        /// </summary>
+        public static UIntegerUpDownControl Create(int parameterId, Configuration.Generator.Shared.XmlModels.UiControl uiControl, object defaultValue)
+        {
+            var control = new UIntegerUpDownControl
+            {
+                ValidationRule = uiControl.Validate,
+                Disabled = uiControl.Disabled,
+                ReadOnly = uiControl.ReadOnly,
+                Property = PropertyVault.Default.GenerateProperty(parameterId, uiControl, defaultValue),
+                LabelControl = LabelControl.Create(uiControl)
+            };
+            return control;
+        }
+    }
+}
