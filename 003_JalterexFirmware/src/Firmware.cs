@@ -1,7 +1,4 @@
-using Jalterex.Core.Communication;
-using Jalterex.Core.Devices;
 using Jalterex.Firmware.BlueNrg;
-using Jalterex.Uart;
 using System;
 using System.IO.Ports;
 using System.Linq;
