@@ -10,7 +10,7 @@ namespace Jalterex.FirmwareUpdater
     /// Reads the device type, version and IMEI in one pass; returns Device.Empty if either query
     /// gets no reply.
     /// </summary>
-    internal sealed class DeviceInfoOperation : Operation<Device>
+    public sealed class DeviceInfoOperation : Operation<Device>
     {
         private static DeviceInfoOperation _default;
 

@@ -14,7 +14,7 @@ namespace Jalterex.FirmwareUpdater
     /// </summary>
     internal class EnterBootModeOperation : Operation<EnterBootModeOperation.Result>
     {
-        private readonly int _retryCount;
+        protected readonly int _retryCount;
 
         public EnterBootModeOperation(int retryCount)
         {

@@ -13,7 +13,7 @@ namespace Jalterex.FirmwareUpdater
     /// Runs the whole flashing sequence on one port. Each step reports through _events, and the
     /// first failed step stops the run.
     /// </summary>
-    internal sealed class FlashOperation : Operation<bool>
+    public sealed class FlashOperation : Operation<bool>
     {
         private readonly FlashOperationEvents _events;
         private readonly FlashType _flashType;

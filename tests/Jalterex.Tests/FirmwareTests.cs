@@ -6,11 +6,11 @@ using Jalterex.Firmware;
 using Jalterex.Firmware.BlueNrg;
 using Xunit;
 
-namespace Jalterex.Firmware.Tests
+namespace Jalterex.Tests
 {
     public class FirmwareTests
     {
-        private static byte[] BlueNrgImage(uint length, byte major, byte minor, ushort patch)
+        internal static byte[] BlueNrgImage(uint length, byte major, byte minor, ushort patch)
         {
             var image = new byte[length + 512 + 2];
             BitConverter.GetBytes(0x96F3B83Du).CopyTo(image, 0);

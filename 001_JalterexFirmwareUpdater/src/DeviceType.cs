@@ -1,0 +1,10 @@
+namespace Jalterex.FirmwareUpdater
+{
+    public enum DeviceType
+    {
+        Unknown,
+        FMB,
+        TM,
+        TSM
+    }
+}

@@ -1,0 +1,8 @@
+namespace Jalterex.FirmwareUpdater
+{
+    public enum FlashType
+    {
+        Firmware,
+        BlueNrgFirmware
+    }
+}
