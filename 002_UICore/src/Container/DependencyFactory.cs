@@ -8,11 +8,10 @@ using UI.Core.Communication.ResponseParsers;
 using UI.Core.Communication.ResponseValidators;
 using UI.Core.Controls.Dependencies;
 using UI.Core.Factory;
-using UI.Core.Navigation;
 
 namespace UI.Core.Container
 {
-    internal static class DependencyFactory
+    public static class DependencyFactory
     {
         public static IUnityContainer Container { get; }
 

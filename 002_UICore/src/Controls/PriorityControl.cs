@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using Configuration.Generator.Conventions;
 using UI.Core.Factory.Controls;
 using UI.Core.Factory.DynamicProperties;
-using UI.Core.Properties;
 using Jalterex.WPF.Base;
 using UI.Core.Factory.Controls.Templates;
 

@@ -4,7 +4,6 @@ using Configuration.Generator.Shared.XmlModels.Calculators.EcoDrivingCalculator;
 using UI.Core.Factory;
 using UI.Core.Factory.Controls;
 using UI.Core.Factory.DynamicProperties;
-using UI.Core.Properties;
 using Jalterex.WPF.Base;
 
 namespace UI.Core.Controls.Calculators

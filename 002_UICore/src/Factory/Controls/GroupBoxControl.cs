@@ -5,9 +5,7 @@ using System.Linq;
 using System.Windows.Controls;
 using UI.Core.Localization;
 using Configuration.Generator.Conventions;
-using Jalterex.Functional;
 using Jalterex.WPF.Base;
-using Jalterex.WPF.Base.Extensions;
 
 namespace UI.Core.Factory.Controls
 {

@@ -8,10 +8,8 @@ using Jalterex.Functional;
 using UI.Core.Converters;
 using UI.Core.EventMessenger;
 using UI.Core.Factory.DynamicProperties;
-using UI.Core.Helpers.Circular;
 using UI.Core.Localization;
 using UI.Core.Resources;
-using Colors = UI.Core.Resources.Colors;
 
 namespace UI.Core.Factory.Controls
 {

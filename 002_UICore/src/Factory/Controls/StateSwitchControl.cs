@@ -8,7 +8,6 @@ using System.Linq;
 using Configuration.Generator.Conventions;
 using UI.Core.EventMessenger;
 using UI.Core.Factory.DynamicProperties;
-using UI.Core.Helpers.Types;
 using UI.Core.Localization;
 using Jalterex.WPF.Base.UserControls.StateSwitch;
 using System.Windows;

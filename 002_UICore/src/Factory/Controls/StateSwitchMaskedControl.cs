@@ -9,7 +9,6 @@ using Configuration.Generator.Shared.XmlModels;
 using UI.Core.EventMessenger;
 using UI.Core.Factory.DynamicProperties;
 using UI.Core.Helpers;
-using UI.Core.Helpers.Types;
 using UI.Core.Localization;
 using Jalterex.WPF.Base.UserControls.StateSwitch;
 
@@ -43,10 +42,10 @@ namespace UI.Core.Factory.Controls
                 {
                     // A copy is used so the stored mask text stays as it was set.
                     var tempMask = _mask;
-                    // Odd-length masks get a "0" inserted before the last character, so the hex
-                    // text always splits into whole bytes.
+                    // Odd-length masks get a leading "0", so the hex text always splits into
+                    // whole bytes and keeps its value: "123" becomes "0123".
                     if (tempMask.Length % 2 > 0)
-                        tempMask = tempMask.Insert(tempMask.Length-1, "0");
+                        tempMask = tempMask.Insert(0, "0");
 
                     // A mask of "00" has no bits set, so no allowed values are added.
                     if (string.Equals(tempMask, "00", StringComparison.Ordinal)) 

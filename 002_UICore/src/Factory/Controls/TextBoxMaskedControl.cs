@@ -6,7 +6,6 @@ using Configuration.Generator.Conventions;
 using UI.Core.Localization;
 using UI.Core.EventMessenger;
 using UI.Core.Factory.DynamicProperties;
-using static UI.Core.Factory.ControlFactoryExtentions;
 using Configuration.Generator.Shared.XmlModels;
 
 namespace UI.Core.Factory.Controls

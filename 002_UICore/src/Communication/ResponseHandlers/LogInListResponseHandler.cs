@@ -1,0 +1,10 @@
+namespace UI.Core.Communication.ResponseHandlers
+{
+    public interface ILogInListResponseHandler
+    {
+    }
+
+    public class LogInListResponseHandler : ILogInListResponseHandler
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace UI.Core.Communication.ResponseParsers
+{
+    public interface ILogInListResponseParser
+    {
+    }
+
+    public class LogInListResponseParser : ILogInListResponseParser
+    {
+    }
+}

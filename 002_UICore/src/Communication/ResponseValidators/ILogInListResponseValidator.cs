@@ -1,0 +1,6 @@
+namespace UI.Core.Communication.ResponseValidators
+{
+    public interface ILogInListResponseValidator
+    {
+    }
+}

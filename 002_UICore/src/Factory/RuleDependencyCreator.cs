@@ -1,0 +1,10 @@
+namespace UI.Core.Factory
+{
+    public interface IRuleDependencyCreator
+    {
+    }
+
+    public class RuleDependencyCreator : IRuleDependencyCreator
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace UI.Core.Factory
+{
+    public interface IRuleMessageCreator
+    {
+    }
+
+    public class RuleMessageCreator : IRuleMessageCreator
+    {
+    }
+}
