@@ -33,12 +33,14 @@ if (flashType == FlashType.BlueNrgFirmware)
 
     container = validator.ExtractBlueNrgContainer(container);
 }
-
-var query = await PortExecuteAsync.ExecuteAsync(port, new QueryUpdateOperation(container), -1, CancellationToken.None);
-Console.WriteLine($"update query: {query}");
-if (query != QueryUpdateOperation.Result.Ok)
+else
 {
-    return 1;
+    var query = await PortExecuteAsync.ExecuteAsync(port, new QueryUpdateOperation(container), -1, CancellationToken.None);
+    Console.WriteLine($"update query: {query}");
+    if (query != QueryUpdateOperation.Result.Ok)
+    {
+        return 1;
+    }
 }
 
 var events = new FlashOperationEvents();
