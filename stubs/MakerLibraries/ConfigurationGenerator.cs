@@ -59,7 +59,7 @@ namespace Configuration.Generator.Shared.XmlModels
 
         public bool ReadOnly { get; set; }
 
-        public TextWrapping TextWrap { get; set; }
+        public TextWrapping TextWrap { get; set; } = TextWrapping.NoWrap;
 
         public string TextMask { get; set; }
 
@@ -100,7 +100,7 @@ namespace Configuration.Generator.Shared.XmlModels
 
         public string Image { get; set; }
 
-        public Type ListType { get; set; }
+        public Type ListType { get; set; } = typeof(string);
     }
 
     public class CollectionConfiguration

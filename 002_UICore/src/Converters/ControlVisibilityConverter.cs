@@ -8,13 +8,14 @@ namespace UI.Core.Converters
 {
     /// <summary>
     /// Visible when the value is among the comma-separated values of the parameter, else
-    /// Collapsed.
+    /// Collapsed. A missing or empty parameter is no rule: Visible.
     /// </summary>
     public class ControlVisibilityConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return IsListed(value, parameter as string) ? Visibility.Visible : Visibility.Collapsed;
+            var values = parameter as string;
+            return string.IsNullOrEmpty(values) || IsListed(value, values) ? Visibility.Visible : Visibility.Collapsed;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

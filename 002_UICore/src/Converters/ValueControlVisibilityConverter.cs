@@ -9,8 +9,8 @@ namespace UI.Core.Converters
 {
     /// <summary>
     /// Evaluates a whole "id:values" expression joined by AND and OR, AND binding first, against
-    /// each id's current value: Visible when it holds, else Collapsed. Terms whose id is not an
-    /// integer are left out.
+    /// each id's current value: Visible when it holds, else Collapsed. A term whose id is not an
+    /// integer counts as holding.
     /// </summary>
     public class ValueControlVisibilityConverter : IValueConverter
     {

@@ -21,6 +21,12 @@ namespace UI.Core.Factory.DynamicProperties
 
         public int Id { get; }
 
+        public object Value
+        {
+            get => _value;
+            set => UpdateValue(value);
+        }
+
         public object GetValue()
         {
             return _value;
