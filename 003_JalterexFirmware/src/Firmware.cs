@@ -160,11 +160,11 @@ namespace Jalterex.Firmware
 
         public static FrameContainer ExtractMinifiedContainer(FrameContainer fullContainer)
         {
-            // The bytes run from the segment's offset to the end of the backing array, not just
-            // Count bytes. For example, an array of 100 bytes with offset 10 passes 90 bytes.
+            // Only the segment's Count bytes are passed. For example, an array of 100 bytes with
+            // offset 10 and count 50 passes 50 bytes.
             var originalBuffer = fullContainer.Image.Array;
             var dataStartOffset = fullContainer.Image.Offset;
-            var tmp = originalBuffer.Skip(dataStartOffset).Take(originalBuffer.Length - dataStartOffset).ToArray();
+            var tmp = originalBuffer.Skip(dataStartOffset).Take(fullContainer.Image.Count).ToArray();
             // The native library reports the output size first so the buffer can be sized exactly.
             // A negative size makes the array allocation throw.
             var minifiedBufferSize = M2M_XIM_GetMinifiedSize(tmp, tmp.Length);
@@ -204,7 +204,7 @@ namespace Jalterex.Firmware
         {
             var originalBuffer = fullContainer.Image.Array;
             var dataStartOffset = fullContainer.Image.Offset;
-            var tmp = originalBuffer.Skip(dataStartOffset).Take(originalBuffer.Length - dataStartOffset).ToArray();
+            var tmp = originalBuffer.Skip(dataStartOffset).Take(fullContainer.Image.Count).ToArray();
             var minifiedBufferSize = M2M_XIM_GetMinifiedSize(tmp, tmp.Length);
             var minifiedBuffer = new byte[minifiedBufferSize];
             M2M_XIM_Minificator(tmp, tmp.Length, minifiedBuffer, minifiedBuffer.Length);

@@ -84,6 +84,12 @@ namespace Jalterex.Tests
                 Assert.Equal(container.Version, minified.Version);
                 AssertCarriedOver(container, minified);
             }
+
+            // Only the segment's own bytes are the image: the 7 after it is not.
+            var segment = new FrameContainer(null, null, null, new ArraySegment<byte>(new byte[] { 9, 1, 2, 0xFF, 0xFF, 7 }, 1, 4),
+                null, null, null, null);
+            Assert.Equal(new byte[] { 1, 2 }, XimMinificator64.ExtractMinifiedContainer(segment).Image.ToArray());
+            Assert.Equal(new byte[] { 1, 2 }, XimMinificator32.ExtractMinifiedContainer(segment).Image.ToArray());
         }
 
         [Fact]
