@@ -48,10 +48,17 @@ namespace Jalterex.FirmwareUpdater
 
                 var query = FormatQuery(_container);
 
-                var match = await PortExecuteAsync.ExecuteAsync(port, $"{query}\r\n", Regex, cancellation.Token).ConfigureAwait(false);
-
-                // The port is closed before the answer is parsed, whatever the outcome.
-                await port.CloseAsync(1000, cancellationToken).ConfigureAwait(false);
+                Match match;
+                try
+                {
+                    match = await PortExecuteAsync.ExecuteAsync(port, $"{query}\r\n", Regex, cancellation.Token).ConfigureAwait(false);
+                }
+                finally
+                {
+                    // The port is closed before the answer is parsed, whatever the outcome, even
+                    // when the exchange throws.
+                    await port.CloseAsync(1000, cancellationToken).ConfigureAwait(false);
+                }
 
                 // No matching reply within 5 s gives Timeout, not Error.
                 if (match == null)
