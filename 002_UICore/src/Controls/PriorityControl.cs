@@ -53,6 +53,8 @@ namespace UI.Core.Controls
             {
                 SetUpPriorities();
             };
+            // The order the property already holds is applied at once.
+            SetUpPriorities();
         }
 
         private void SwapUp(PrioritySwitchItem value)
@@ -82,9 +84,11 @@ namespace UI.Core.Controls
                     {
                         var item = Collection.FirstOrDefault(x => x.Value == index);
 
-                        // If no item has this value, IndexOf returns -1 and Move fails, so every
-                        // stored value must match an item.
-                        Collection.Move(Collection.IndexOf(item), i);
+                        // A value that no item has, and an entry past the last item, are skipped.
+                        if (item != null && i < Collection.Count)
+                        {
+                            Collection.Move(Collection.IndexOf(item), i);
+                        }
                     }
                 }
             }
