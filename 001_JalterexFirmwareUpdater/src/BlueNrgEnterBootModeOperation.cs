@@ -20,7 +20,7 @@ namespace Jalterex.FirmwareUpdater
         {
             for (var retryAttempt = 0; retryAttempt < _retryCount; retryAttempt++)
             {
-                await Tasks.Delay(200, cancellationToken).ConfigureAwait(false);
+                await Task.Delay(200, cancellationToken).ConfigureAwait(false);
 
                 if (!await PortOpenAsync.OpenAsync(port, cancellationToken).ConfigureAwait(false))
                 {

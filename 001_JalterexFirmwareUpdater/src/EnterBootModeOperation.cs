@@ -27,7 +27,7 @@ namespace Jalterex.FirmwareUpdater
             while (retryAttempt < _retryCount)
             {
                 // Each attempt starts with a 200 ms pause before the port is reopened.
-                await Tasks.Delay(200, cancellationToken).ConfigureAwait(false);
+                await Task.Delay(200, cancellationToken).ConfigureAwait(false);
 
                 // A failed open ends the whole operation with Error and is not retried.
                 if (!await PortOpenAsync.OpenAsync(port, cancellationToken).ConfigureAwait(false))
@@ -37,7 +37,7 @@ namespace Jalterex.FirmwareUpdater
 
                 if (await EnterBootMode(port, cancellationToken).ConfigureAwait(false))
                 {
-                    await Tasks.Delay(200, cancellationToken).ConfigureAwait(false);
+                    await Task.Delay(200, cancellationToken).ConfigureAwait(false);
 
                     // The wait before watching for the prompt depends on the device type. TM
                     // devices get a fixed 10 s. FMB devices are read until the prompt or the
@@ -47,7 +47,7 @@ namespace Jalterex.FirmwareUpdater
                     {
                         case DeviceType.TM:
                             {
-                                await Tasks.Delay(10000, cancellationToken).ConfigureAwait(false);
+                                await Task.Delay(10000, cancellationToken).ConfigureAwait(false);
 
                                 break;
                             }
@@ -132,7 +132,7 @@ namespace Jalterex.FirmwareUpdater
         protected static async Task ReopenPort(IPort port, CancellationToken cancellationToken)
         {
             await PortCloseAsync.CloseAsync(port, cancellationToken).ConfigureAwait(false);
-            await Tasks.Delay(10000, cancellationToken).ConfigureAwait(false);
+            await Task.Delay(10000, cancellationToken).ConfigureAwait(false);
             await PortOpenAsync.OpenAsync(port, cancellationToken).ConfigureAwait(false);
         }
 

@@ -69,7 +69,7 @@ namespace Jalterex.FirmwareUpdater
                 .WriteStringAsync(port, ResetBlueNrgRequest, cancellationToken)
                 .ConfigureAwait(false);
 
-            await Tasks.Delay(200, cancellationToken).ConfigureAwait(false);
+            await Task.Delay(200, cancellationToken).ConfigureAwait(false);
 
             for (var i = 0; i < GetInfoRetry; ++i)
             {

@@ -180,7 +180,7 @@ namespace Jalterex.FirmwareUpdater
                 {
                     // Waits 5 s before looking for the restarted device. Any exception,
                     // cancellation included, counts as failure.
-                    await Tasks.Delay(5000, x.Item3).ConfigureAwait(false);
+                    await Task.Delay(5000, x.Item3).ConfigureAwait(false);
                     // Looks for the same device identified before flashing.
                     return (await WaitForDeviceOperator.WaitForDeviceAsync(x.Item1, x.Item2, x.Item3).ConfigureAwait(false)) != null;
                 }

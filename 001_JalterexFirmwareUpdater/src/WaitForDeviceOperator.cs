@@ -28,7 +28,7 @@ namespace Jalterex.FirmwareUpdater
                     }
                 }
 
-                await Tasks.Delay(AttemptDelay, cancellationToken).ConfigureAwait(false);
+                await Task.Delay(AttemptDelay, cancellationToken).ConfigureAwait(false);
             }
 
             return null;
