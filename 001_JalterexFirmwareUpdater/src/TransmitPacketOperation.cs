@@ -12,8 +12,8 @@ namespace Jalterex.FirmwareUpdater
     /// </summary>
     public sealed class TransmitPacketOperation : Operation<bool>
     {
-        private static readonly Regex Regex1 = new Regex("\x06" + "C", RegexOptions.Compiled | RegexOptions.CultureInvariant);
-        private static readonly Regex Regex2 = new Regex("\x06", RegexOptions.Compiled | RegexOptions.CultureInvariant);
+        private static readonly Regex AckWithCRegex = new Regex("\x06" + "C", RegexOptions.Compiled | RegexOptions.CultureInvariant);
+        private static readonly Regex AckRegex = new Regex("\x06", RegexOptions.Compiled | RegexOptions.CultureInvariant);
         private readonly PacketBuffer _packet;
 
         private readonly Regex _regex;
@@ -62,10 +62,10 @@ namespace Jalterex.FirmwareUpdater
             switch (type)
             {
                 case PacketOperationResult.Ack:
-                    return Regex2;
+                    return AckRegex;
 
                 case PacketOperationResult.AckWithC:
-                    return Regex1;
+                    return AckWithCRegex;
 
                 default:
                     throw new NotSupportedException();

@@ -164,12 +164,12 @@ namespace Jalterex.Firmware
             // offset 10 and count 50 passes 50 bytes.
             var originalBuffer = fullContainer.Image.Array;
             var dataStartOffset = fullContainer.Image.Offset;
-            var tmp = originalBuffer.Skip(dataStartOffset).Take(fullContainer.Image.Count).ToArray();
+            var image = originalBuffer.Skip(dataStartOffset).Take(fullContainer.Image.Count).ToArray();
             // The native library reports the output size first so the buffer can be sized exactly.
             // A negative size makes the array allocation throw.
-            var minifiedBufferSize = M2M_XIM_GetMinifiedSize(tmp, tmp.Length);
+            var minifiedBufferSize = M2M_XIM_GetMinifiedSize(image, image.Length);
             var minifiedBuffer = new byte[minifiedBufferSize];
-            M2M_XIM_Minificator(tmp, tmp.Length, minifiedBuffer, minifiedBuffer.Length);
+            M2M_XIM_Minificator(image, image.Length, minifiedBuffer, minifiedBuffer.Length);
             var segment = new ArraySegment<byte>(minifiedBuffer, 0, minifiedBufferSize);
             // Only the image is replaced. The version, IDs, devices, firmwares, properties and
             // frames are carried over unchanged.
@@ -204,10 +204,10 @@ namespace Jalterex.Firmware
         {
             var originalBuffer = fullContainer.Image.Array;
             var dataStartOffset = fullContainer.Image.Offset;
-            var tmp = originalBuffer.Skip(dataStartOffset).Take(fullContainer.Image.Count).ToArray();
-            var minifiedBufferSize = M2M_XIM_GetMinifiedSize(tmp, tmp.Length);
+            var image = originalBuffer.Skip(dataStartOffset).Take(fullContainer.Image.Count).ToArray();
+            var minifiedBufferSize = M2M_XIM_GetMinifiedSize(image, image.Length);
             var minifiedBuffer = new byte[minifiedBufferSize];
-            M2M_XIM_Minificator(tmp, tmp.Length, minifiedBuffer, minifiedBuffer.Length);
+            M2M_XIM_Minificator(image, image.Length, minifiedBuffer, minifiedBuffer.Length);
             var segment = new ArraySegment<byte>(minifiedBuffer, 0, minifiedBufferSize);
             return new FrameContainer(fullContainer.Version, fullContainer.DeviceId, fullContainer.SpecId, segment,
                 fullContainer.Devices, fullContainer.Firmwares, fullContainer.Properties, fullContainer.Frames);
