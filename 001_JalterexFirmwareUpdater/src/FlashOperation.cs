@@ -154,8 +154,7 @@ namespace Jalterex.FirmwareUpdater
         [DebuggerStepThrough]
         private Task<bool> TryTransmitLastPacket(IPort handler, int timeout, CancellationToken cancellationToken)
         {
-            var packetBuffers = _packets;
-            var transmitPacketOperation = new TransmitPacketOperation(packetBuffers[packetBuffers.Count - 1], PacketOperationResult.Ack);
+            var transmitPacketOperation = new TransmitPacketOperation(_packets[_packets.Count - 1], PacketOperationResult.Ack);
 
             return _events.Execute(FlashOperationState.LastPacket,
                 x => PortExecuteAsync.ExecuteAsync(x.Item1, x.Item2, timeout, cancellationToken), (handler, transmitPacketOperation));

@@ -20,7 +20,7 @@ namespace UI.Core.Factory.Controls
         /// </summary>
         public static DoubleUpDownControl Create(Configuration.Generator.Shared.XmlModels.UiControl uiControl)
         {
-           var control = new DoubleUpDownControl
+            return new DoubleUpDownControl
             {
                 ValidationRule = uiControl.Validate,
                 Disabled = uiControl.Disabled,
@@ -28,7 +28,6 @@ namespace UI.Core.Factory.Controls
                 Property = PropertyVault.Default.GenerateProperty(uiControl),
                 LabelControl = LabelControl.Create(uiControl)
             };
-            return control;
         }
 
         /// <summary>
@@ -37,7 +36,7 @@ namespace UI.Core.Factory.Controls
         /// </summary>
         public static DoubleUpDownControl Create(int parameterId, Configuration.Generator.Shared.XmlModels.UiControl uiControl, object defaultValue)
         {
-            var control = new DoubleUpDownControl
+            return new DoubleUpDownControl
             {
                 ValidationRule = uiControl.Validate,
                 Disabled = uiControl.Disabled,
@@ -45,7 +44,6 @@ namespace UI.Core.Factory.Controls
                 Property = PropertyVault.Default.GenerateProperty(parameterId, uiControl, defaultValue),
                 LabelControl = LabelControl.Create(uiControl)
             };
-            return control;
         }
     }
 }

@@ -70,12 +70,11 @@ namespace UI.Core.Factory.Controls
         /// </summary>
         public static LabelControl Create(UiControl uiControl)
         {
-            var lc= new LabelControl
+            return new LabelControl
             {
                 LocalizationPrimaryKey = uiControl.ParameterId.ToString(CultureInfo.InvariantCulture),
                 Units =  LanguageDictionary.Current.Translate("units." + uiControl.Units, null, uiControl.Units)
             };
-            return lc;
         }
 
         /// <summary>
@@ -84,12 +83,11 @@ namespace UI.Core.Factory.Controls
         /// </summary>
         public static LabelControl Create(object primaryLocalizationKey, string defaultValue)
         {
-            var lc= new LabelControl
+            return new LabelControl
             {
                 LocalizationPrimaryKey = string.Format(CultureInfo.InvariantCulture, "{0}", primaryLocalizationKey),
                 Text = defaultValue
             };
-            return lc;
         }
 
         public static LabelControl Create(string primaryLocalizationKey, string secondaryLocalizationKey, string defaultValue)

@@ -109,9 +109,7 @@ namespace UI.Core.Factory.Controls
                         // The default is converted to the list's type and then back to text; a
                         // null conversion becomes an empty string.
                         var defaultValue = (TypeConverter.Convert(list.ListType, list.Default) ?? string.Empty).ToString();
-                        var tp = PropertyVault.Default.GenerateProperty(i + list.StartId, uiControl, defaultValue);
-                    
-                        newControl.Values.Add(tp);
+                        newControl.Values.Add(PropertyVault.Default.GenerateProperty(i + list.StartId, uiControl, defaultValue));
                     }
                     return newControl;
                 }).Value;

@@ -36,7 +36,7 @@ namespace UI.Core.Factory.Controls
         /// </summary>
         public static TextBoxControl Create(Configuration.Generator.Shared.XmlModels.UiControl uiControl)
         {
-            var labeled = new TextBoxControl
+            return new TextBoxControl
             {
                 Wrap=uiControl.TextWrap,
                 ValidationRule=uiControl.Validate,
@@ -45,7 +45,6 @@ namespace UI.Core.Factory.Controls
                 Property=PropertyVault.Default.GenerateProperty(uiControl),
                 LabelControl=LabelControl.Create(uiControl)
             };
-            return labeled;
         }
 
         /// <summary>
@@ -54,7 +53,7 @@ namespace UI.Core.Factory.Controls
         /// </summary>
         public static TextBoxControl Create(int parameterId, Configuration.Generator.Shared.XmlModels.UiControl uiControl, object defaultValue)
         {
-            var labeled = new TextBoxControl
+            return new TextBoxControl
             {
                 Wrap = uiControl.TextWrap,
                 ValidationRule = uiControl.Validate,
@@ -63,7 +62,6 @@ namespace UI.Core.Factory.Controls
                 Property = PropertyVault.Default.GenerateProperty(parameterId, uiControl, defaultValue),
                 LabelControl = LabelControl.Create(uiControl)
             };
-            return labeled;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace UI.Core.Factory.Controls
         /// </summary>
         public static TextBoxMaskedControl Create(Configuration.Generator.Shared.XmlModels.UiControl uiControl)
         {
-            var labeled = new TextBoxMaskedControl
+            return new TextBoxMaskedControl
             {
                 Mask = uiControl.TextMask,
                 ValidationRule = uiControl.Validate,
@@ -41,7 +41,6 @@ namespace UI.Core.Factory.Controls
                 Property = PropertyVault.Default.GenerateProperty(uiControl),
                 LabelControl = LabelControl.Create(uiControl)
             };
-            return labeled;
         }
     }
 }

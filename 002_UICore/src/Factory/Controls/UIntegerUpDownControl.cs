@@ -20,15 +20,14 @@ namespace UI.Core.Factory.Controls
         /// </summary>
         public static UIntegerUpDownControl Create(Configuration.Generator.Shared.XmlModels.UiControl uiControl)
         {
-           var control = new UIntegerUpDownControl
-           {
+            return new UIntegerUpDownControl
+            {
                 ValidationRule = uiControl.Validate,
                 Disabled = uiControl.Disabled,
                 ReadOnly = uiControl.ReadOnly,
                 Property = PropertyVault.Default.GenerateProperty(uiControl),
                 LabelControl = LabelControl.Create(uiControl)
             };
-            return control;
         }
 
         /// <summary>
@@ -36,7 +35,7 @@ namespace UI.Core.Factory.Controls
         /// </summary>
         public static UIntegerUpDownControl Create(int parameterId, Configuration.Generator.Shared.XmlModels.UiControl uiControl, object defaultValue)
         {
-            var control = new UIntegerUpDownControl
+            return new UIntegerUpDownControl
             {
                 ValidationRule = uiControl.Validate,
                 Disabled = uiControl.Disabled,
@@ -44,7 +43,6 @@ namespace UI.Core.Factory.Controls
                 Property = PropertyVault.Default.GenerateProperty(parameterId, uiControl, defaultValue),
                 LabelControl = LabelControl.Create(uiControl)
             };
-            return control;
         }
     }
 }
