@@ -73,7 +73,7 @@ namespace Jalterex.FirmwareUpdater
                     // tries again.
                     using (var cancellation = TimeCancellation.FromMilliseconds(10000))
                     {
-                        if (((await PortReadRegexAsync.ReadRegexAsync(port, BootStartRegex, cancellation.Token).ConfigureAwait(false)))?.Success ?? false)
+                        if ((await PortReadRegexAsync.ReadRegexAsync(port, BootStartRegex, cancellation.Token).ConfigureAwait(false))?.Success ?? false)
                         {
                             return Result.Ok;
                         }

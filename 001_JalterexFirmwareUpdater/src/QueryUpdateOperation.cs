@@ -100,19 +100,19 @@ namespace Jalterex.FirmwareUpdater
 
             var result = new StringBuilder()
                 .Append(":cfg_updquery:")
-                .AppendFormat("{0},", (object)id)
-                .AppendFormat("{0:00}", (object)(version.Major > 0 ? version.Major : 0))
+                .AppendFormat("{0},", id)
+                .AppendFormat("{0:00}", version.Major > 0 ? version.Major : 0)
                 .Append(".")
-                .AppendFormat("{0:00}", (object)(version.Minor > 0 ? version.Minor : 0))
+                .AppendFormat("{0:00}", version.Minor > 0 ? version.Minor : 0)
                 .Append(".")
-                .AppendFormat("{0:00}", (object)(version.Build > 0 ? version.Build : 0));
+                .AppendFormat("{0:00}", version.Build > 0 ? version.Build : 0);
 
             // A spec id of 0 or missing leaves the field out. Example: id 12, version 1.2.3, spec
             // 5 gives ":cfg_updquery:12,01.02.03,5", and without the spec
             // ":cfg_updquery:12,01.02.03".
             if (specId != 0)
             {
-                result = result.AppendFormat(",{0}", (object)specId);
+                result = result.AppendFormat(",{0}", specId);
             }
 
             return result.ToString();

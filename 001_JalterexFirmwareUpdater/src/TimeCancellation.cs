@@ -18,8 +18,7 @@ namespace Jalterex.FirmwareUpdater
 
         public static TimeCancellation FromTimeSpan(TimeSpan timeout)
         {
-            // There are 10,000 ticks per millisecond, so 2 s (20,000,000 ticks) gives 2000.
-            return new TimeCancellation((int)(timeout.Ticks / 10000L));
+            return new TimeCancellation((int)(timeout.Ticks / TimeSpan.TicksPerMillisecond));
         }
 
         public static TimeCancellation FromMilliseconds(int milliseconds)

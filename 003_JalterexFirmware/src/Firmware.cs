@@ -145,13 +145,13 @@ namespace Jalterex.Firmware
     {
         #region Private Data
 
-        [DllImport(@"xim-minifier-x86", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(@"xim-minifier-x86", CallingConvention = CallingConvention.Cdecl)]
         private static extern UInt32 M2M_XIM_MinificatorVer();
 
-        [DllImport(@"xim-minifier-x86", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(@"xim-minifier-x86", CallingConvention = CallingConvention.Cdecl)]
         private static extern int M2M_XIM_GetMinifiedSize(byte[] originalXimBuffer, int originalXimBufferSize);
 
-        [DllImport(@"xim-minifier-x86", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(@"xim-minifier-x86", CallingConvention = CallingConvention.Cdecl)]
         private static extern int M2M_XIM_Minificator(byte[] originalXimBuffer, int originalXimBufferSize, [Out] byte[] minifiedXimBuffer, int minifiedXimBufferSize);
 
         #endregion
@@ -187,13 +187,13 @@ namespace Jalterex.Firmware
     {
         #region Private Data
 
-        [DllImport(@"xim-minifier-x64", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(@"xim-minifier-x64", CallingConvention = CallingConvention.Cdecl)]
         private static extern UInt32 M2M_XIM_MinificatorVer();
 
-        [DllImport(@"xim-minifier-x64", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(@"xim-minifier-x64", CallingConvention = CallingConvention.Cdecl)]
         private static extern int M2M_XIM_GetMinifiedSize(byte[] originalXimBuffer, int originalXimBufferSize);
 
-        [DllImport(@"xim-minifier-x64", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [DllImport(@"xim-minifier-x64", CallingConvention = CallingConvention.Cdecl)]
         private static extern int M2M_XIM_Minificator(byte[] originalXimBuffer, int originalXimBufferSize, [Out] byte[] minifiedXimBuffer, int minifiedXimBufferSize);
 
         #endregion

@@ -201,7 +201,7 @@ namespace UI.Core.Controls.Calculators
             // Weight times 2.2046 and power times 1.341 convert kilograms to pounds and kilowatts
             // to horsepower. A power of zero gives a division by zero.
             var constant = Math.Pow(
-                ((double)VehicleWeight * 2.2046) / ((double)VehiclePower * 1.341) * driveTypeConstant *
+                VehicleWeight * 2.2046 / (VehiclePower * 1.341) * driveTypeConstant *
                 transmissionTypeConstant * 0.9, 0.75);
             // Example: 1500 kg, 100 kW, front drive, manual gives a ratio of about 22.19 and a
             // constant of about 10.23, so the time is 2.72 s.
