@@ -2,8 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 
-using Jalterex.FirmwareUpdater;
-
 namespace Jalterex.FirmwareUpdater
 {
     /// <summary>

@@ -1,8 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
 
-using Jalterex.FirmwareUpdater;
-
 namespace Jalterex.FirmwareUpdater
 {
     /// <summary>

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using Jalterex.Firmware;
-using Jalterex.FirmwareUpdater;
 
 namespace Jalterex.FirmwareUpdater
 {

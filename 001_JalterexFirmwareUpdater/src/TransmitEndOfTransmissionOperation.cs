@@ -2,8 +2,6 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 
-using Jalterex.FirmwareUpdater;
-
 namespace Jalterex.FirmwareUpdater
 {
     /// <summary>

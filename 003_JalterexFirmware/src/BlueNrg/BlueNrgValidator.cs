@@ -1,4 +1,3 @@
-using Jalterex.Firmware.BlueNrg;
 using System;
 using System.IO;
 
